@@ -52,7 +52,7 @@ namespace Kernel.Tag
 		/// <summary>
 		/// The tag named before the ';' of the given text.
 		/// </summary>
-		public static ITagProperty GetTagProperty(string tag, bool subscribe)
+		public static ITagProperty GetTagProperty(string tag, bool flag)
 		{
 			return new TagProperty(tag.Split(';')[0]);
 		}
