@@ -396,23 +396,32 @@ namespace SmartView.CustomLogic
 			if(ret == 0 && Pass1 == Pass2)
 			{
 				// The account is removed and added again rather than edited, carrying the profile
-				// read before Login. If RemoveUser succeeds and AddUser fails, the user is gone;
-				// both results reach only the output log.
+				// read before Login. If RemoveUser succeeds and AddUser fails, the account is
+				// re-created with its old password.
 				var ret1 = SVSecurity.RemoveUser(UserName);
 				// Pauses between removal and re-creation, blocking this handler for 300 ms.
 				SVApplications.Sleep(300);
 				var ret2 = SVSecurity.AddUser(UserName, UserName, Pass1, lastProfile);
+				if(ret1 == 0 && ret2 != 0)
+					SVSecurity.AddUser(UserName, UserName, OldPass, lastProfile);
 				SVApplications.Output("Rets 1 e 2: "+ret1.ToString()+" - "+ret2.ToString());
 				
-				// This text and the event are set without checking ret1 or ret2, so they report
-				// success even when either call failed.
-				Label3.Text = "Changing "+UserName+" pass successfully";
-				SVEvent.Send("Security", "Changing password successfully: "+UserName+" - Profile: "+lastProfile);
+				// Success is reported only when both calls succeeded.
+				if(ret1 == 0 && ret2 == 0)
+				{
+					Label3.Text = "Changing "+UserName+" pass successfully";
+					SVEvent.Send("Security", "Changing password successfully: "+UserName+" - Profile: "+lastProfile);
 				
-				SVApplications.Sleep(300);
-				// Logs the user in again with the new password after a second pause; its result is
-				// not checked.
-				SVSecurity.Login(UserName, Pass1);
+					SVApplications.Sleep(300);
+					// Logs the user in again with the new password after a second pause; its result is
+					// not checked.
+					SVSecurity.Login(UserName, Pass1);
+				}
+				else
+				{
+					Label3.Text = "Changing "+UserName+" pass failed";
+					SVEvent.Send("Security", "Changing password failed: "+UserName+" - Profile: "+lastProfile);
+				}
 			}
 			else
 			{

@@ -59,9 +59,12 @@ namespace PHIFunctionLibrary
 			return m_Users.Remove(Find(user)) ? 0 : 1;
 		}
 
+		/// <summary>
+		/// 0 when the user is added; 1 when the name is taken or the password is empty.
+		/// </summary>
 		public static int AddUser(string user, string fullName, string password, string profile)
 		{
-			if(Find(user) != null)
+			if(Find(user) != null || password == "")
 				return 1;
 			m_Users.Add(new SVUser { Name = user, FullName = fullName, Password = password, Profile = profile });
 			return 0;

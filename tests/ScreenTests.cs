@@ -80,12 +80,14 @@ public class ScreenTests
 	[InlineData("operator", "1234", "abcd", "abcx", "Please re-type passwords")]
 	[InlineData("operator", "bad", "abcd", "abcd", "Wrong old pass")]
 	[InlineData("nobody", "1234", "abcd", "abcd", "User not found")]
+	[InlineData("operator", "1234", "", "", "Changing operator pass failed")]
 	public void Button2SaysWhyNot(string user, string oldPass, string pass1, string pass2, string message)
 	{
 		Change(user, oldPass, pass1, pass2);
 		Assert.Equal(message, Get<ILabel>("Label3").Text);
 		Assert.Equal(0, SVSecurity.Login("operator", "1234"));
-		Assert.Equal(new[] { "operator", "admin" }, SVSecurity.AllUsers());
+		Assert.Equal("Operators", SVSecurity.GetUserProfile("operator"));
+		Assert.Equivalent(new[] { "operator", "admin" }, SVSecurity.AllUsers());
 	}
 
 	[Fact]
