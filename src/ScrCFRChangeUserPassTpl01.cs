@@ -271,7 +271,7 @@ namespace SmartView.CustomLogic
 
 				// Strips '#' from the first part and looks up its tag; getScreenTag here always
 				// returns null, so this throws and the catch returns null.
-				string name = this.getScreenTag(parts[0].Replace('#'.ToString(), ""))._Name;
+				string name = this.getScreenTag(parts[0].Replace("#", ""))._Name;
 
 				// Keeps only the last segment of a '/'-separated tag path.
 				string result = name.Split('/').Last();
